@@ -1,4 +1,4 @@
-namespace Agriculture
+namespace Extraction
 {
     using System;
     using System.Text.RegularExpressions;

@@ -15,7 +15,6 @@ namespace FileVersion
     {
         private ObservableCollection<CheckedListBoxItem> _items = new ObservableCollection<CheckedListBoxItem>();
         private ColorTheme _Theme = new ColorTheme();
-        private string _position;
 
         public string DlgPosition { get; private set; }
 
@@ -27,7 +26,7 @@ namespace FileVersion
         {
             InitializeComponent();
             Owner = owner;
-            DlgPosition = _position = position;
+            DlgPosition = position;
             foreach(GridViewColumn gc in shown){
                 _items.Add(NewItem(gc, true));
             }
@@ -38,7 +37,7 @@ namespace FileVersion
             }
             ListData.ItemsSource = _items;
             Loaded += (s, e) => _Theme.Setup(this, dark, system, false);
-            Closing += (s, e) => DlgPosition = Win32API.GetWindowPosition(this, _position);
+            Closing += (s, e) => DlgPosition = Win32API.GetWindowPosition(this, DlgPosition);
         }
         private static CheckedListBoxItem NewItem(GridViewColumn gc, bool check)
         {
@@ -48,7 +47,7 @@ namespace FileVersion
         protected override void OnSourceInitialized(EventArgs e)
         {
             base.OnSourceInitialized(e);
-            Win32API.SetWindowPosition(_position, this, true, false);
+            Win32API.SetWindowPosition(DlgPosition, this, true, false);
         }
         private void Up_Click(object sender, RoutedEventArgs e)
         {

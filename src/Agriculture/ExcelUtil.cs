@@ -10,7 +10,7 @@ namespace Extraction
         private const string EXCEL_VERSION = "14.0";
 
         /// <summary>
-        /// Any failure reads as not available, and the Version text is compared as a string.
+        /// Any failure reads as not available, and the Version text is compared as a version number.
         /// </summary>
         public static bool Available()
         {
@@ -29,7 +29,7 @@ namespace Extraction
                 }
 
                 string sVersion = Excel.GetType().InvokeMember("Version", System.Reflection.BindingFlags.GetProperty, null, Excel, null).ToString();
-                if (0 > sVersion.CompareTo(EXCEL_VERSION))
+                if (0 > new Version(sVersion).CompareTo(new Version(EXCEL_VERSION)))
                 {
                     return false;
                 }
@@ -99,7 +99,8 @@ namespace Extraction
                 string w1 = m1.Groups[1].Value;
                 string h1 = m1.Groups[2].Value;
                 int h1_v;
-                if (!int.TryParse(h1, out h1_v))
+                // Row numbers start at 1, as in IsCellString.
+                if (!int.TryParse(h1, out h1_v) || 1 > h1_v)
                 {
                     return false;
                 }

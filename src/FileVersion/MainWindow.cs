@@ -399,7 +399,7 @@ namespace FileVersion
                         string v = gh.Tag as string;
                         string t = columData(v, fd);
                         if (0 <= t.IndexOf(',') || 0 <= t.IndexOf('\n')) {
-                            writeText += "\"" + t + "\",";
+                            writeText += "\"" + t.Replace("\"", "\"\"") + "\",";
                         } else {
                             writeText += t + ",";
 
@@ -487,12 +487,17 @@ namespace FileVersion
                     , Type.Missing);
                 book.Close(false, Type.Missing, Type.Missing);
                 excelApp.Quit();
+            } catch {
+                // A failed export still closes the book and quits the hidden Excel.
+                book?.Close(false, Type.Missing, Type.Missing);
+                excelApp?.Quit();
+                throw;
             } finally {
-                Marshal.ReleaseComObject(sheet);
-                Marshal.ReleaseComObject(sheets);
-                Marshal.ReleaseComObject(book);
-                Marshal.ReleaseComObject(books);
-                Marshal.ReleaseComObject(excelApp);
+                if(null != sheet){ Marshal.ReleaseComObject(sheet); }
+                if(null != sheets){ Marshal.ReleaseComObject(sheets); }
+                if(null != book){ Marshal.ReleaseComObject(book); }
+                if(null != books){ Marshal.ReleaseComObject(books); }
+                if(null != excelApp){ Marshal.ReleaseComObject(excelApp); }
                 sheet = null;
                 sheets = null;
                 book = null;
@@ -654,10 +659,17 @@ namespace FileVersion
                     }
                     n++;
                 }
-            }else{
+            }else if(1 < _gridColumns.Count){
+                // The last visible column stays, as in HeadListDlg. Hiding the sorted column
+                // clears the sort and its arrow while the header still has its adorner layer.
                 foreach (GridViewColumn gc in _gridColumns){
                     GridViewColumnHeader gch = gc.Header as GridViewColumnHeader;
                     if ((string)mii.Tag == (string)gch.Tag){
+                        if(gch == _CurSortCol){
+                            AdornerLayer.GetAdornerLayer(_CurSortCol).Remove(_CurAdorner);
+                            listView.Items.SortDescriptions.Clear();
+                            _CurSortCol = null;
+                        }
                         _gridColumns.Remove(gc);
                         // The method returns right after Remove, so enumeration does not continue
                         // over the changed collection.
@@ -922,7 +934,8 @@ namespace FileVersion
         private void listView_SortClick(object sender, RoutedEventArgs e)
         {
             GridViewColumnHeader gvc = e.OriginalSource as GridViewColumnHeader;
-            if( null == gvc ){
+            // The filler header right of the last column has no Tag and so nothing to sort by.
+            if( null == gvc || null == gvc.Tag ){
                 return;
             }
             string header = gvc.Tag as string;

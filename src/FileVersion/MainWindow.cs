@@ -89,15 +89,15 @@ namespace FileVersion
                 Properties.Settings.Default.ColumnOrder = nindexs.TrimEnd(new char[]{','});
                 Properties.Settings.Default.ColumnWidth = nwidths.TrimEnd(new char[]{','});
 
-                string sortheadher = string.Empty;
+                string sortheader = string.Empty;
                 if(null != _CurSortCol){
-                    sortheadher = _CurSortCol.Tag as string;
+                    sortheader = _CurSortCol.Tag as string;
                     // The saved sort is "Tag,code" where 0 is ascending, 1 descending and 2
                     // original order, e.g. "FileVersion,1".
-                    sortheadher += (SortType.Ascending == _CurSortType) ? ",0" : 
+                    sortheader += (SortType.Ascending == _CurSortType) ? ",0" : 
                         (SortType.Descending == _CurSortType ? ",1" : ",2");
                 }
-                Properties.Settings.Default.ColumnSort = sortheadher;
+                Properties.Settings.Default.ColumnSort = sortheader;
                 // The file list is written only when an add, delete or update changed it during
                 // this session.
                 if(FileDataUpdate){
@@ -532,10 +532,10 @@ namespace FileVersion
                 // Reading the built text back through the JSON reader and writing it with tab
                 // indents pretty-prints it. Text that fails to parse throws, and fileSave_Click
                 // reports the error.
-                using (var wirter = System.Runtime.Serialization.Json.JsonReaderWriterFactory.CreateJsonWriter(ms, Encoding.UTF8, true, true, "\t")) {
+                using (var writer = System.Runtime.Serialization.Json.JsonReaderWriterFactory.CreateJsonWriter(ms, Encoding.UTF8, true, true, "\t")) {
                     using (var reader = System.Runtime.Serialization.Json.JsonReaderWriterFactory.CreateJsonReader(buffer, System.Xml.XmlDictionaryReaderQuotas.Max)) {
-                        wirter.WriteNode(reader, true);
-                        wirter.Flush();
+                        writer.WriteNode(reader, true);
+                        writer.Flush();
                         using (StreamWriter sw = new StreamWriter(file, false, Encoding.UTF8)) {
                             sw.WriteLine(Encoding.UTF8.GetString(ms.ToArray()));
                         }
@@ -727,14 +727,14 @@ namespace FileVersion
             _gridColumns.Clear();
             bool b = true;
             System.Windows.Controls.GridViewColumnHeader gvc = _CurSortCol;
-            string sortheadher = gvc?.Tag as string;
+            string sortheader = gvc?.Tag as string;
             // Visible columns are rebuilt in the dialog's order from its checked items.
             foreach (CheckedListBoxItem item in dlg.ListData.Items) {
                 if(item.IsChecked){
                     string tag = item.ValueMember as string;
                     GridViewColumn col = Array.Find(_vColmn, x => (string)((GridViewColumnHeader)x.Header).Tag == tag);
                     _gridColumns.Add(col);
-                    if(sortheadher == tag){
+                    if(sortheader == tag){
                         b = false;
                     }
                 }
@@ -1080,14 +1080,14 @@ namespace FileVersion
         {
             Close();
         }
-        private GridViewColumn SetColumHead(HeadData data, int heigh = 26)
+        private GridViewColumn SetColumHead(HeadData data, int height = 26)
         {
             GridViewColumn gc = new GridViewColumn();
             gc.Width = data.Width;
             GridViewColumnHeader gh = new GridViewColumnHeader();
             gh.Tag = data.Bind;
             gh.Content = data.Content;
-            gh.Height = heigh;
+            gh.Height = height;
             gh.ContextMenu = this.FindResource("popHead") as ContextMenu;
             Binding binColor = new Binding();
             binColor.Converter = _ColmColor;

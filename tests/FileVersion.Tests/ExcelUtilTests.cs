@@ -28,7 +28,7 @@ namespace FileVersion.Tests
             // A column past Int32 is caught as a bad area.
             Assert.False(ExcelUtil.areaCheck("A1:FXSHRXX2"));
 
-            Assert.True(ExcelUtil.GetCellAarea("B2", "D5", out string w, out string h));
+            Assert.True(ExcelUtil.GetCellArea("B2", "D5", out string w, out string h));
             Assert.Equal("B2:D2", w);
             Assert.Equal("B2:B5", h);
         }

@@ -726,8 +726,7 @@ namespace FileVersion
             Properties.Settings.Default.HeadListDlg = dlg.DlgPosition;
             _gridColumns.Clear();
             bool b = true;
-            System.Windows.Controls.GridViewColumnHeader gvc = _CurSortCol;
-            string sortheader = gvc?.Tag as string;
+            string sortheader = _CurSortCol?.Tag as string;
             // Visible columns are rebuilt in the dialog's order from its checked items.
             foreach (CheckedListBoxItem item in dlg.ListData.Items) {
                 if(item.IsChecked){
